@@ -157,7 +157,7 @@ public class GameManager : MonoBehaviour {
     public void ResetLevel() {
         currentList =  new List<Rituals>();
         currentScoreList = new List<ScoreType>();
-
+        stepImaging.ResetState();
 
     }
 
@@ -207,6 +207,9 @@ public class GameManager : MonoBehaviour {
         ResetLevel();
         historyList = new List<HistoryManager>();
         masterList = new List<Rituals>();
+        ClearLevel();
+        BuildStartLevel();
+        roof.transform.position = new Vector3(0, 3, 0);
     }
 
     int GetRandomValue()

@@ -16,7 +16,7 @@ public class LightSwitching : MonoBehaviour {
 	/// Runs only if Unity calls it by this exact name and signature; the light is taken from the
 	/// colliding object itself.
 	/// </summary>
-	void onTriggerEnter(Collision col) {
+	void OnTriggerEnter(Collider col) {
 		Light light = col.gameObject.GetComponent<Light>();
 		if (col.gameObject.tag == "player") {
 			light.enabled = true;

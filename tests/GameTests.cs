@@ -119,10 +119,39 @@ public class GameTests {
         ClickDoor();
         Assert.True(scene.introCam.enabled);
         Assert.False(scene.gameCam.enabled);
+        Assert.Equal(0f, Scene.Floors().Single().transform.position.y);
+        Assert.Equal(3f, Scene.Roof().transform.position.y);
 
         scene.Run("start");
         FailATry();
         Assert.Equal(new[] { 4f, 0f }, Scene.Floors().Select(f => f.transform.position.y));
+        Assert.Equal(7f, Scene.Roof().transform.position.y);
+    }
+
+    [Fact]
+    public void ResetPutsTheStepsBack() {
+        scene.Run("start");
+        Click(Rituals.Shower);
+        Click(Rituals.Groom);
+        scene.Run("reset");
+        Assert.Equal(new[] { "green", "green", "green", "green" }, Steps(Scene.Floors()[0]));
+
+        Click(Rituals.Pet);
+        Assert.Equal(new[] { "grey", "green", "green", "green" }, Steps(Scene.Floors()[0]));
+        Click(Rituals.Email);
+        Click(Rituals.Shower);
+        Click(Rituals.Groom);
+        Assert.Equal(new[] { "grey", "grey", "grey", "grey" }, Steps(Scene.Floors()[0]));
+        Assert.Equal("(4.0, 1.0, 1.5)", scene.player.transform.position.ToString());
+    }
+
+    [Fact]
+    public void ThePlayersLightSwitchesOnInTheTriggerBox() {
+        scene.Run("start");
+        Click(Rituals.Shower);
+        Assert.False(scene.player.GetComponent<Light>().enabled);
+        Click(Rituals.Coffee);
+        Assert.True(scene.player.GetComponent<Light>().enabled);
     }
 
     [Fact]

@@ -258,10 +258,6 @@ public class Material : Object {
     public Material(string name) => this.name = name;
 }
 
-public class Collision {
-    public GameObject gameObject;
-}
-
 /// <summary>Moves its object to its destination in the frame it is set in.</summary>
 public class NavMeshAgent : Behaviour {
     Vector3 target;
