@@ -44,13 +44,13 @@ public class MouseSelection : MonoBehaviour
 
                 hitTag = hit.collider.tag;
 
-                // Any other tag must exactly match a Rituals name, or Enum.Parse throws; "Door" is
+                // Any other tag that does not exactly match a Rituals name is ignored; "Door" is
                 // a Rituals name but not the door tag checked here.
                 if (hitTag != DOOR_OBJECT_TAG && hitTag != "Untagged")
                 {
-                    GameManager.Rituals tempRitual = (GameManager.Rituals)System.Enum.Parse(typeof(GameManager.Rituals), hitTag);
+                    GameManager.Rituals tempRitual;
 
-                    if (gameManager.SaveAction(tempRitual))
+                    if (System.Enum.TryParse(hitTag, out tempRitual) && gameManager.SaveAction(tempRitual))
                     {
                         Debug.Log("Do Ritual Action: " + tempRitual.ToString());
 
@@ -64,7 +64,7 @@ public class MouseSelection : MonoBehaviour
                         return;
                     }
                 }
-                else if (gameManager.LimitReached())
+                else if (hitTag == DOOR_OBJECT_TAG && gameManager.LimitReached())
                     EndTurn();
             }
         }
