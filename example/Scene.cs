@@ -105,7 +105,9 @@ public class Scene {
         var words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         switch (words.FirstOrDefault()) {
         case "start":
-            gameManager.StartButton();
+            // The button is the intro's: it can be pressed only while the intro shows.
+            if (introCam.enabled)
+                gameManager.StartButton();
             break;
         case "reset":
             mouseSelection.ResetTurn();

@@ -62,7 +62,9 @@ public class GameTests {
 
         Assert.False(scene.introCam.enabled);
         Assert.True(scene.gameCam.enabled);
+        scene.Run("start");
         var order = Order();
+        Assert.Equal(4, order.Length);
         Assert.Equal(4, order.Distinct().Count());
         Assert.All(order, r => Assert.InRange(r, Rituals.Shower, Rituals.Email));
     }
